@@ -69,6 +69,7 @@ public class GameManager : MonoBehaviour
 
     public void LevelComplete()
     {
+        SceneManager.LoadScene(nextScene);
     }
 
     public void LevelFail()
