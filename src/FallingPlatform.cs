@@ -65,9 +65,8 @@ public class FallingPlatform : MonoBehaviour
                 // Lerp towards clear based on fade time
                 coll.enabled = false;
                 var fadeStep = (timer - breakTime) / fadeTime;
-                // Fades a darkened copy of the colour: at fadeTime 1 and timer breakTime + 0.25,
-                // alpha is 0.75.
-                var clr = originalColour * 0.1f;
+                // Fades the original colour: at fadeTime 1 and timer breakTime + 0.25, alpha is 0.75.
+                var clr = originalColour;
                 clr.a = 1 - fadeStep;
                 art.color = clr;
             }

@@ -169,6 +169,7 @@ public class LevelTests
         Run(3);
         Assert.False(collider.enabled);
         Assert.InRange(art.color.a, 0.8f, 1f);
+        Assert.Equal(1f, art.color.r);
         Run(30);
         Assert.Equal(0f, art.color.a);
         Assert.Equal(1.5f, player.transform.position.y, 4);

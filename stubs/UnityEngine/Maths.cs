@@ -92,9 +92,6 @@ namespace UnityEngine
         }
 
         public static Color clear { get { return new Color(0, 0, 0, 0); } }
-
-        // Scales all four channels
-        public static Color operator *(Color c, float f) { return new Color(c.r * f, c.g * f, c.b * f, c.a * f); }
     }
 
     public static class Mathf
