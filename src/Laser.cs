@@ -31,16 +31,15 @@ public class Laser : MonoBehaviour
         var originalBounds = art.sprite.bounds.size.x;
 
         // Raycast based on screen size to destroy things with ray
-        var screenWidth = Camera.main.orthographicSize * 2f;
-        // The name is misleading: this is the visible world width, the vertical size times the
-        // aspect ratio, used as the beam's range.
-        var screenHeight = screenWidth / Screen.height * Screen.width;
+        var screenHeight = Camera.main.orthographicSize * 2f;
+        // The visible world width, the vertical size times the aspect ratio, is the beam's range.
+        var screenWidth = screenHeight / Screen.height * Screen.width;
         // Scale is in units of the sprite's width, and the sign of direction.x flips the beam
         // left.
-        scale.x = direction.x * screenHeight / originalBounds;
+        scale.x = direction.x * screenWidth / originalBounds;
 
         var castMask = LayerMask.GetMask("Environment", "Agent");
-        var lineCast = Physics2D.RaycastAll(transform.position, direction, screenHeight, castMask);
+        var lineCast = Physics2D.RaycastAll(transform.position, direction, screenWidth, castMask);
         for (int i = 0; i < lineCast.Length; i++)
         {
             // Skip everything marked as friendly
