@@ -244,9 +244,9 @@ public class EnemyShooter : MonoBehaviour
                 // The shooter's own collider is marked friendly so the laser starting inside it
                 // does not hit it; the facing sign from the art sets the beam's left or right
                 // direction.
-                Laser b = (Laser)Instantiate(laserPrefab, art.position, Quaternion.identity);
-                b.friendlies.Add(bodyCollider);
-                b.direction.x = art.localScale.x;
+                Laser laser = (Laser)Instantiate(laserPrefab, art.position, Quaternion.identity);
+                laser.friendlies.Add(bodyCollider);
+                laser.direction.x = art.localScale.x;
             }
         }
         else

@@ -87,7 +87,7 @@ public class PlayerController : MonoBehaviour
 
         // True only when standing on non-enemy ground with no jump pressed this frame; idle and
         // run animations need it.
-        bool rendererAllowsJump = false;
+        bool standing = false;
 
         // Vertical move collision logic solving
 
@@ -130,11 +130,11 @@ public class PlayerController : MonoBehaviour
                     // stomp on enemies
                     if (castedObjects[i].collider.gameObject.layer == LayerMask.NameToLayer("Agent"))
                     {
-                        var shooterScript = castedObjects[i].collider.GetComponent<EnemyGoomba>();
-                        if (shooterScript != null)
+                        var goomba = castedObjects[i].collider.GetComponent<EnemyGoomba>();
+                        if (goomba != null)
                         {
                             // If we try and stomp on an explosive enemy
-                            if (shooterScript.explosive)
+                            if (goomba.explosive)
                             {
                                 // Take two hits and explode
                                 TakeHit();
@@ -142,9 +142,9 @@ public class PlayerController : MonoBehaviour
                                 // landed on is still destroyed and bounces the player at half the
                                 // jump speed.
                                 TakeHit();
-                                var explosionPos = shooterScript.art.transform.position;
+                                var explosionPos = goomba.art.transform.position;
                                 explosionPos.z = -9.9f;
-                                Transform expl = (Transform)Instantiate(shooterScript.explosionPrefab, explosionPos, Quaternion.identity);
+                                Transform expl = (Transform)Instantiate(goomba.explosionPrefab, explosionPos, Quaternion.identity);
                             }
                         }
                         Destroy(castedObjects[i].collider.gameObject);
@@ -162,7 +162,7 @@ public class PlayerController : MonoBehaviour
                         }
                         else
                         {
-                            rendererAllowsJump = true;
+                            standing = true;
                             // Otherwise check if floating and handle logic
                             var platform = castedObjects[i].collider.GetComponent<FloatingPlatform>();
                             if (platform != null)
@@ -215,7 +215,7 @@ public class PlayerController : MonoBehaviour
         if (moveDir == 0)
         {
             // Standing on the ground, idle anim
-            if (rendererAllowsJump)
+            if (standing)
             {
                 SetAnimation(0);
             }
@@ -231,7 +231,7 @@ public class PlayerController : MonoBehaviour
             scale1.x = moveDir;
             droid.localScale = scale1;
 
-            if (rendererAllowsJump)
+            if (standing)
             {
                 SetAnimation(1);
                 // Walk animation speed scales with moveSpeed, for example moveSpeed 8 plays it at
@@ -282,9 +282,9 @@ public class PlayerController : MonoBehaviour
         newPos.z = -7f;
         var droidDistance = newPos - transform.position;
         droidDistance.z = 0;
-        var lspt = droidShootSpot;
+        var shootSpot = droidShootSpot;
         // The shoot spot is mirrored to the side the player faces.
-        lspt.x *= playerArt.localScale.x;
+        shootSpot.x *= playerArt.localScale.x;
 
         bool shooting = Input.GetKey(KeyCode.Z) || Input.GetKey(KeyCode.Comma) || Input.GetKey(KeyCode.O);
         if (shooting)
@@ -294,13 +294,13 @@ public class PlayerController : MonoBehaviour
             SetDroidAnimation(1);
             // When firing, the droid snaps quickly toward the shoot spot but never strays more
             // than droidShootSpotRadius from it.
-            newPos = Vector3.Lerp(newPos, transform.position + lspt, 20 * Time.deltaTime);
+            newPos = Vector3.Lerp(newPos, transform.position + shootSpot, 20 * Time.deltaTime);
             newPos.z = -9f;
-            var ss = newPos - (transform.position + lspt);
-            ss.z = 0;
-            if (ss.magnitude > droidShootSpotRadius)
+            var spotOffset = newPos - (transform.position + shootSpot);
+            spotOffset.z = 0;
+            if (spotOffset.magnitude > droidShootSpotRadius)
             {
-                newPos = transform.position + lspt + ss.normalized * droidShootSpotRadius;
+                newPos = transform.position + shootSpot + spotOffset.normalized * droidShootSpotRadius;
             }
         }
         else
@@ -320,16 +320,16 @@ public class PlayerController : MonoBehaviour
         if (attackTimer <= 0)
         {
             // Shooting 
-            var targetDir = (transform.position + lspt) - newPos;
+            var targetDir = (transform.position + shootSpot) - newPos;
             targetDir.z = 0;
             if (shooting)
             {
                 attackTimer = attackDelay;
-                Laser b = (Laser)Instantiate(laserPrefab, droid.position, Quaternion.identity);
+                Laser laser = (Laser)Instantiate(laserPrefab, droid.position, Quaternion.identity);
                 // The player's collider is friendly so its own shots pass through it; enemies are
                 // destroyed outright by Laser.
-                b.friendlies.Add(bodyCollider);
-                b.direction.x = playerArt.localScale.x;
+                laser.friendlies.Add(bodyCollider);
+                laser.direction.x = playerArt.localScale.x;
             }
         }
         else
