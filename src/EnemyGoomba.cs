@@ -26,7 +26,7 @@ public class EnemyGoomba : MonoBehaviour
         }
         set
         {
-            var newPos = (Vector3)((Vector2)value - bodyCollider.offset);
+            var newPos = (Vector3)(value - bodyCollider.offset);
             newPos.z = transform.position.z;
             transform.position = newPos;
         }
@@ -115,7 +115,7 @@ public class EnemyGoomba : MonoBehaviour
                         player.TakeHit();
                         var explosionPos = art.transform.position;
                         explosionPos.z = -9.9f;
-                        Transform expl = (Transform)Instantiate(explosionPrefab, explosionPos, Quaternion.identity);
+                        Instantiate(explosionPrefab, explosionPos, Quaternion.identity);
                         Die();
                     }
                 }

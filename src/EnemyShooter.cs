@@ -44,7 +44,7 @@ public class EnemyShooter : MonoBehaviour
         }
         set
         {
-            var newPos = (Vector3)((Vector2)value - bodyCollider.offset);
+            var newPos = (Vector3)(value - bodyCollider.offset);
             newPos.z = transform.position.z;
             transform.position = newPos;
         }

@@ -47,7 +47,7 @@ public class PlayerController : MonoBehaviour
         }
         set
         {
-            var newPos = (Vector3)((Vector2)value - bodyCollider.offset);
+            var newPos = (Vector3)(value - bodyCollider.offset);
             newPos.z = transform.position.z;
             transform.position = newPos;
         }
@@ -144,7 +144,7 @@ public class PlayerController : MonoBehaviour
                                 TakeHit();
                                 var explosionPos = goomba.art.transform.position;
                                 explosionPos.z = -9.9f;
-                                Transform expl = (Transform)Instantiate(goomba.explosionPrefab, explosionPos, Quaternion.identity);
+                                Instantiate(goomba.explosionPrefab, explosionPos, Quaternion.identity);
                             }
                         }
                         Destroy(castedObjects[i].collider.gameObject);
@@ -320,8 +320,6 @@ public class PlayerController : MonoBehaviour
         if (attackTimer <= 0)
         {
             // Shooting 
-            var targetDir = (transform.position + shootSpot) - newPos;
-            targetDir.z = 0;
             if (shooting)
             {
                 attackTimer = attackDelay;
