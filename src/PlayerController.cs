@@ -1,6 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+/// <summary>
+/// The player moves by its own box casts instead of a rigidbody, and it carries the droid
+/// companion that shoots lasers.
+/// </summary>
 // Require a box collider
 [RequireComponent(typeof(BoxCollider2D))]
 public class PlayerController : MonoBehaviour
@@ -8,10 +12,6 @@ public class PlayerController : MonoBehaviour
     // ====== Public fields ====== //
     // Movement
     public float jumpHeight;
-    /// <summary>
-    /// The player moves by its own box casts instead of a rigidbody, and it carries the droid
-    /// companion that shoots lasers.
-    /// </summary>
     public float moveSpeed;
 
     // Attack
