@@ -17,8 +17,6 @@ public class CameraController : MonoBehaviour
                 // If still null add a CameraController to the GameManager object
                 if (Instance == null)
                 {
-                    // Falls back to attaching a new CameraController to the GameManager's object
-                    // when the scene has none.
                     Instance = GameManager.inst.gameObject.AddComponent<CameraController>();
                 }
             }
